@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using RatchetSoft.Extension;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	/// <summary>
+	/// What the tests share: the host's part (windows loaded from RegWin XML, the windows found),
+	/// finding a control inside an alert or panel, and the addresses the browser stand-in saw.
+	/// </summary>
+	public static class Helpers
+	{
+		public static RegWinDescriptor LoadRegWin(string snippetsXml)
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, "<RegWins><RegWin Key='test' Title='Test'>" + snippetsXml + "</RegWin></RegWins>");
+			PlugInControl.AppspaceDescriptors.Load(file);
+			File.Delete(file);
+			return PlugInControl.AppspaceDescriptors.GetRegWinByKey("test");
+		}
+
+		public static string Snippet(string id, string value, string claimKey, string attributes)
+		{
+			return string.Format("<Snippet Key='{0}' ID='{0}' Value='{1}'><Claim Key='{2}' {3} /></Snippet>", id, value, claimKey, attributes);
+		}
+
+		public static T Find<T>(Control root, string name) where T : Control
+		{
+			foreach (Control control in root.Controls)
+			{
+				if (control is T && (name == null || control.Name == name))
+					return (T)control;
+				T found = Find<T>(control, name);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The value shown for an output or input caption in an alert's requestor.
+		/// </summary>
+		public static string Shown(Control alert, string caption)
+		{
+			Control value = Find<Control>(alert, caption);
+			return value == null ? null : value.Text;
+		}
+
+		public static void WaitFor(Func<bool> condition)
+		{
+			for (int i = 0; i < 100 && !condition(); i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(50);
+			}
+			Assert.True(condition());
+		}
+
+		/// <summary>
+		/// Points the browser stand-in at a new log and returns its path.
+		/// </summary>
+		public static string NewBrowserLog()
+		{
+			string log = Path.GetTempFileName();
+			File.Delete(log);
+			Environment.SetEnvironmentVariable("BROWSER_STANDIN_LOG", log);
+			return log;
+		}
+
+		public static string BrowserOpened(string log)
+		{
+			WaitFor(() => File.Exists(log) && File.ReadAllText(log).Length > 0);
+			return File.ReadAllText(log).Trim();
+		}
+	}
+}
