@@ -26,7 +26,9 @@ namespace ExampleHost
 
 			_regWinFile = regWinFile;
 			_plugIns = new PlugInControl[] {
-				new EVVOVIK.ContactXtend.MAP.MAPPlugInControl() };
+				new EVVOVIK.ContactXtend.MAP.MAPPlugInControl(),
+				new EVVOVIK.ContactXtend.RPL.RPLPlugInControl(),
+				new EVVOVIK.ContactXtend.EMV.EMVPlugInControl() };
 
 			foreach (PlugInControl plugIn in _plugIns)
 			{

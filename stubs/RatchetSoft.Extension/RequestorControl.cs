@@ -324,6 +324,7 @@ namespace RatchetSoft.Extension
 			for (int i = tabPageOutput.Controls.Count - 1; i >= 0; i--)
 				if (tabPageOutput.Controls[i] != panelOutputBottom)
 					tabPageOutput.Controls.RemoveAt(i);
+			labelWorking.Visible = false;
 			if (_outputParameters == null)
 				return;
 			int y = 2;
@@ -334,7 +335,9 @@ namespace RatchetSoft.Extension
 				if (parameter.Color != Color.Empty)
 					value.ForeColor = parameter.Color;
 				AddRow(tabPageOutput, parameter.Caption, value, y);
-				y += ROWHEIGHT;
+				// A long value wraps onto the lines below it.
+				value.Height = Math.Max(20, TextRenderer.MeasureText(value.Text, value.Font, new Size(value.Width, 0), TextFormatFlags.WordBreak).Height);
+				y += value.Height + 2;
 			}
 			if (tabControl.TabPages.Contains(tabPageOutput))
 				tabControl.SelectedTab = tabPageOutput;
@@ -347,7 +350,7 @@ namespace RatchetSoft.Extension
 			label.Location = new Point(2, y + 3);
 			label.Size = new Size(74, 16);
 			editor.Location = new Point(78, y);
-			editor.Size = new Size(118, 20);
+			editor.Size = new Size(110, 20);
 			editor.Name = caption;
 			page.Controls.Add(label);
 			page.Controls.Add(editor);
