@@ -43,12 +43,31 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The value shown for an output or input caption in an alert's requestor.
+		/// The value shown for an output caption in an alert's requestor.
 		/// </summary>
 		public static string Shown(Control alert, string caption)
 		{
-			Control value = Find<Control>(alert, caption);
+			Label value = Find<Label>(alert, caption);
 			return value == null ? null : value.Text;
+		}
+
+		/// <summary>
+		/// Raises a control's event as the user's action would, e.g. "OnClick" or "OnLeave".
+		/// </summary>
+		public static void Raise(Control control, string method)
+		{
+			Raise(control, method, EventArgs.Empty);
+		}
+
+		public static void Raise(Control control, string method, EventArgs e)
+		{
+			control.GetType().GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(control, new object[] { e });
+		}
+
+		public static void ClickLink(LinkLabel link)
+		{
+			Raise(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0]));
 		}
 
 		public static void WaitFor(Func<bool> condition)
