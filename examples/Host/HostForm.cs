@@ -28,7 +28,8 @@ namespace ExampleHost
 			_plugIns = new PlugInControl[] {
 				new EVVOVIK.ContactXtend.MAP.MAPPlugInControl(),
 				new EVVOVIK.ContactXtend.RPL.RPLPlugInControl(),
-				new EVVOVIK.ContactXtend.EMV.EMVPlugInControl() };
+				new EVVOVIK.ContactXtend.EMV.EMVPlugInControl(),
+				new EVVOVIK.ContactXtend.DNC.DNCPlugInControl() };
 
 			foreach (PlugInControl plugIn in _plugIns)
 			{

@@ -36,7 +36,7 @@ namespace EVVOVIK.ContactXtend.DNC
             // SnippetDescriptor.
             if ((object)phoneSnippet != null && ParentDNCPlugIn.NotificationControl == "Alert Created")
             {
-                Notification = "RPL:";
+                Notification = "DNC:";
             }
             PhoneSnippet = phoneSnippet;
             pictureBoxPoweredBy.Image = ResourceManager.GetBitmap("PoweredByStrikeIron.bmp");

@@ -22,8 +22,8 @@ namespace EVVOVIK.ContactXtend.DNC
 	public class NumberData
 	{
 		public bool NumberCanBeCalled { get; set; }
-		/// <summary>1 clean, 2 EBR overrides the national list, 3 EBR on a clean number, 4 EBR expired
-		/// on a national-list number, 6 invalid, 7 malformed, 9 private list, 10 national list.</summary>
+		/// <summary>1 clean, 2 EBR overrides the national or private list, 3 EBR on a clean number, 4 EBR
+		/// expired on a listed number, 6 invalid, 7 malformed, 9 private list, 10 national list.</summary>
 		public int ResultCode { get; set; }
 		public string Reason { get; set; }
 	}
@@ -51,8 +51,9 @@ namespace EVVOVIK.ContactXtend.DNC
 		}
 
 		/// <summary>
-		/// Puts the number on the private do-not-call list (again is harmless) and returns its new
-		/// status. Throws for an invalid or malformed number.
+		/// Puts the number on the private do-not-call list (again is harmless), ending any business
+		/// relationship with it, and returns its new status. Throws for an invalid or malformed
+		/// number.
 		/// </summary>
 		public NumberData AddToPrivateList(string phoneNumber)
 		{
@@ -64,15 +65,16 @@ namespace EVVOVIK.ContactXtend.DNC
 				{
 					_privateList[digits] = DateTime.Today;
 				}
+				_ebrList.Remove(digits);
 			}
 			return Check(phoneNumber);
 		}
 
 		/// <summary>
 		/// Records an existing business relationship begun on relationshipDate (a later date
-		/// replaces an earlier one) and returns the number's new status. Throws for an invalid or
-		/// malformed number, a date in the future, or a number on the private do-not-call list,
-		/// which a business relationship does not override.
+		/// replaces an earlier one), which overrides the national and the private list, and returns
+		/// the number's new status. Throws for an invalid or malformed number or a date in the
+		/// future.
 		/// </summary>
 		public NumberData AddToEBRList(string phoneNumber, DateTime relationshipDate)
 		{
@@ -84,10 +86,6 @@ namespace EVVOVIK.ContactXtend.DNC
 			}
 			lock (_listsLock)
 			{
-				if (_privateList.ContainsKey(digits))
-				{
-					throw Shared.Fault(phoneNumber + " is on the private do-not-call list, which a business relationship does not override");
-				}
 				DateTime known;
 				if (!_ebrList.TryGetValue(digits, out known) || known < relationshipDate.Date)
 				{
@@ -119,29 +117,28 @@ namespace EVVOVIK.ContactXtend.DNC
 				return Answer(false, 6, "Invalid number \"" + phoneNumber + "\": a US number has 10 digits and an area code from 200 up");
 			}
 			DateTime added, ebr;
-			bool hasEBR;
+			bool onPrivateList, hasEBR;
 			lock (_listsLock)
 			{
-				if (_privateList.TryGetValue(digits, out added))
-				{
-					return Answer(false, 9, "On the private do-not-call list since " + added.ToString("yyyy-MM-dd"));
-				}
+				onPrivateList = _privateList.TryGetValue(digits, out added);
 				hasEBR = _ebrList.TryGetValue(digits, out ebr);
 			}
 			bool current = hasEBR && ebr.AddMonths(EBRMonths) >= DateTime.Today;
 			string relationship = "business relationship since " + ebr.ToString("yyyy-MM-dd");
 			string registered;
-			if (_nationalList.Value.TryGetValue(digits, out registered))
+			string listed = onPrivateList ? "On the private do-not-call list since " + added.ToString("yyyy-MM-dd")
+				: _nationalList.Value.TryGetValue(digits, out registered) ? "On the national do-not-call list since " + registered : null;
+			if (listed != null)
 			{
 				if (current)
 				{
-					return Answer(true, 2, "On the national do-not-call list since " + registered + ", overridden by a " + relationship);
+					return Answer(true, 2, listed + ", overridden by a " + relationship);
 				}
 				if (hasEBR)
 				{
-					return Answer(false, 4, "On the national do-not-call list since " + registered + "; the " + relationship + " is older than " + EBRMonths + " months");
+					return Answer(false, 4, listed + "; the " + relationship + " is older than " + EBRMonths + " months");
 				}
-				return Answer(false, 10, "On the national do-not-call list since " + registered);
+				return Answer(false, onPrivateList ? 9 : 10, listed);
 			}
 			if (current)
 			{
