@@ -29,6 +29,7 @@ namespace ExampleHost
 				new EVVOVIK.ContactXtend.MAP.MAPPlugInControl(),
 				new EVVOVIK.ContactXtend.RPL.RPLPlugInControl(),
 				new EVVOVIK.ContactXtend.EMV.EMVPlugInControl(),
+				new EVVOVIK.ContactXtend.DNC.DNCPlugInControl(),
 				new EVVOVIK.ContactXtend.ADD.ADDPlugInControl() };
 
 			foreach (PlugInControl plugIn in _plugIns)

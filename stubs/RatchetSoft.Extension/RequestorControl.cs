@@ -48,7 +48,6 @@ namespace RatchetSoft.Extension
 			this.linkLabelOutputOption = new System.Windows.Forms.LinkLabel();
 			this.panelTop.SuspendLayout();
 			this.tabControl.SuspendLayout();
-			this.tabPageOutput.SuspendLayout();
 			this.panelOutputBottom.SuspendLayout();
 			this.SuspendLayout();
 			// 
@@ -92,7 +91,6 @@ namespace RatchetSoft.Extension
 			// tabPageOutput
 			// 
 			this.tabPageOutput.AutoScroll = true;
-			this.tabPageOutput.Controls.Add(this.panelOutputBottom);
 			this.tabPageOutput.Name = "tabPageOutput";
 			this.tabPageOutput.Text = "Output";
 			// 
@@ -102,7 +100,7 @@ namespace RatchetSoft.Extension
 			this.panelOutputBottom.Controls.Add(this.labelOutputSource);
 			this.panelOutputBottom.Dock = System.Windows.Forms.DockStyle.Bottom;
 			this.panelOutputBottom.Name = "panelOutputBottom";
-			this.panelOutputBottom.Size = new System.Drawing.Size(208, 18);
+			this.panelOutputBottom.Size = new System.Drawing.Size(216, 18);
 			// 
 			// labelOutputSource
 			// 
@@ -121,12 +119,12 @@ namespace RatchetSoft.Extension
 			// RequestorControl
 			// 
 			this.Controls.Add(this.tabControl);
+			this.Controls.Add(this.panelOutputBottom);
 			this.Controls.Add(this.panelTop);
 			this.Name = "RequestorControl";
 			this.Size = new System.Drawing.Size(216, 204);
 			this.panelTop.ResumeLayout(false);
 			this.tabControl.ResumeLayout(false);
-			this.tabPageOutput.ResumeLayout(false);
 			this.panelOutputBottom.ResumeLayout(false);
 			this.ResumeLayout(false);
 		}
@@ -321,9 +319,7 @@ namespace RatchetSoft.Extension
 				Invoke(new FillOutputsDelegate(FillOutputs));
 				return;
 			}
-			for (int i = tabPageOutput.Controls.Count - 1; i >= 0; i--)
-				if (tabPageOutput.Controls[i] != panelOutputBottom)
-					tabPageOutput.Controls.RemoveAt(i);
+			tabPageOutput.Controls.Clear();
 			labelWorking.Visible = false;
 			if (_outputParameters == null)
 				return;
