@@ -224,9 +224,10 @@ namespace EVVOVIK.ContactXtend
 			// 
 			// labelRemainingHits
 			// 
-			this.labelRemainingHits.Location = new System.Drawing.Point(4, 190);
+			this.labelRemainingHits.AutoEllipsis = true;
+			this.labelRemainingHits.Location = new System.Drawing.Point(96, 172);
 			this.labelRemainingHits.Name = "labelRemainingHits";
-			this.labelRemainingHits.Size = new System.Drawing.Size(208, 30);
+			this.labelRemainingHits.Size = new System.Drawing.Size(116, 16);
 			this.labelRemainingHits.TabIndex = 12;
 			// 
 			// PlugInControlCX

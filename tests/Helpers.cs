@@ -62,6 +62,39 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// While the modal listing selector runs (BGL's or RSL's), a timer runs act on it once its
+		/// search is done; act ends with the click that closes it. A selector whose search is not
+		/// done within 10 seconds, or that act fails on, is closed.
+		/// </summary>
+		public static void InSelector(Action<Form> act)
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			DateTime end = DateTime.Now.AddSeconds(10);
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				Form selector = Application.OpenForms["ListingSelectorForm"];
+				bool done = selector != null && selector.Visible
+					&& (Find<StatusBar>(selector, null).Panels["Message"].Text.Length > 0 || !Find<Control>(selector, "gridEX1").Visible);
+				if (!done && DateTime.Now < end)
+					return;
+				timer.Dispose();
+				try
+				{
+					if (done)
+						act(selector);
+				}
+				catch (Exception e)
+				{
+					Console.Error.WriteLine(e);
+				}
+				if (selector != null && selector.Visible)
+					selector.Close();
+			};
+			timer.Start();
+		}
+
+		/// <summary>
 		/// Points the browser stand-in at a new log and returns its path.
 		/// </summary>
 		public static string NewBrowserLog()

@@ -28,7 +28,9 @@ namespace ExampleHost
 			_plugIns = new PlugInControl[] {
 				new EVVOVIK.ContactXtend.MAP.MAPPlugInControl(),
 				new EVVOVIK.ContactXtend.RPL.RPLPlugInControl(),
-				new EVVOVIK.ContactXtend.EMV.EMVPlugInControl() };
+				new EVVOVIK.ContactXtend.EMV.EMVPlugInControl(),
+				new EVVOVIK.ContactXtend.BGL.BGLPlugInControl(),
+				new EVVOVIK.ContactXtend.RSL.RSLPlugInControl() };
 
 			foreach (PlugInControl plugIn in _plugIns)
 			{

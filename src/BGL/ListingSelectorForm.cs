@@ -7,8 +7,6 @@ using System.Windows.Forms;
 
 using RatchetSoft.Extension;
 
-using EVVOVIK.ContactXtend.HE7Component.PersonProfile;
-
 using BGL = EVVOVIK.ContactXtend.BGL;
 using CX = EVVOVIK.ContactXtend;
 

@@ -1,10 +1,13 @@
 // Stand-in for the Janus GridEX control: a plain Windows Forms DataGridView, read-only with
-// whole-row selection, whose columns come from the layout XML and whose rows are filled from
-// the bound objects and the LoadingRow event.
+// whole-row selection, whose columns come from the layout XML (a column set shows its columns on
+// lines within one grid column) and whose rows are filled from the bound objects and the
+// LoadingRow event.
 
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
@@ -117,9 +120,23 @@ namespace Janus.Windows.GridEX
 
 	public class GridEX : DataGridView
 	{
+		/// <summary>
+		/// A column set of the layout: its columns' widths, and for each layout column it shows,
+		/// the line and the first column it takes and how many columns it spans.
+		/// </summary>
+		private class ColumnSet
+		{
+			public int[] Widths;
+			public int Lines;
+			public List<string[]> Entries = new List<string[]>();
+			public List<int[]> Places = new List<int[]>();
+		}
+
 		private GridEXLayout _designTimeLayout;
 		private CellToolTip _cellToolTip;
 		private bool _loading;
+		private int _lines = 1;
+		private List<string> _keys = new List<string>();
 
 		public GridEX()
 		{
@@ -189,6 +206,8 @@ namespace Janus.Windows.GridEX
 		{
 			Rows.Clear();
 			Columns.Clear();
+			_keys.Clear();
+			_lines = 1;
 			if (string.IsNullOrEmpty(layoutString))
 				return;
 
@@ -198,24 +217,56 @@ namespace Janus.Windows.GridEX
 			if (columns == null)
 				return;
 
-			foreach (XmlNode node in columns.ChildNodes)
+			List<string> captions = new List<string>();
+			List<int> widths = new List<int>();
+			foreach (XmlElement element in columns.ChildNodes.OfType<XmlElement>())
 			{
-				XmlElement element = node as XmlElement;
-				if (element == null)
-					continue;
-
 				string key = ChildText(element, "Key") ?? element.GetAttribute("ID");
-				DataGridViewTextBoxColumn column = new DataGridViewTextBoxColumn();
-				column.Name = key;
-				column.HeaderText = ChildText(element, "Caption") ?? key;
 				int width;
-				if (int.TryParse(ChildText(element, "Width"), out width) && width > 0)
-				{
-					column.Width = width;
-					column.FillWeight = width;
-				}
-				Columns.Add(column);
+				int.TryParse(ChildText(element, "Width"), out width);
+				_keys.Add(key);
+				captions.Add(ChildText(element, "Caption") ?? key);
+				widths.Add(width);
 			}
+
+			XmlNode sets = document.SelectSingleNode("/GridEXLayoutData/RootTable/ColumnSets");
+			if (ChildText(document.DocumentElement, "RootTable/CellLayoutMode") == "UseColumnSets" && sets != null)
+			{
+				foreach (XmlElement element in sets.ChildNodes.OfType<XmlElement>())
+				{
+					ColumnSet set = new ColumnSet();
+					int count = int.Parse(ChildText(element, "EntriesCount"));
+					for (int i = 0; i < count; i++)
+					{
+						int index = int.Parse(ChildText(element, "ColIndex" + i));
+						set.Entries.Add(new string[] { _keys[index], captions[index] });
+						set.Places.Add(new int[] { int.Parse(ChildText(element, "Row" + i)), int.Parse(ChildText(element, "Col" + i)), int.Parse(ChildText(element, "ColSpan" + i)) });
+					}
+					set.Lines = set.Places.Max(p => p[0]) + 1;
+					set.Widths = new int[set.Places.Max(p => p[1] + p[2])];
+					for (int i = 0; i < set.Widths.Length; i++)
+						int.TryParse(ChildText(element, "ColumnWidth" + i), out set.Widths[i]);
+					_lines = Math.Max(_lines, set.Lines);
+					AddColumn("ColumnSet" + Columns.Count, "", Math.Max(1, set.Widths.Sum())).Tag = set;
+				}
+				return;
+			}
+			for (int i = 0; i < _keys.Count; i++)
+				AddColumn(_keys[i], captions[i], widths[i]);
+		}
+
+		private DataGridViewColumn AddColumn(string name, string caption, int width)
+		{
+			DataGridViewTextBoxColumn column = new DataGridViewTextBoxColumn();
+			column.Name = name;
+			column.HeaderText = caption;
+			if (width > 0)
+			{
+				column.Width = width;
+				column.FillWeight = width;
+			}
+			Columns.Add(column);
+			return column;
 		}
 
 		private static string ChildText(XmlElement element, string name)
@@ -236,6 +287,12 @@ namespace Janus.Windows.GridEX
 			try
 			{
 				Rows.Clear();
+				if (_lines > 1)
+				{
+					RowTemplate.Height = _lines * (Font.Height + 4);
+					ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+					ColumnHeadersHeight = RowTemplate.Height;
+				}
 				IEnumerable list = dataSource as IEnumerable;
 				if (list != null)
 				{
@@ -255,16 +312,52 @@ namespace Janus.Windows.GridEX
 		private void AddRow(object item)
 		{
 			GridEXRow row = new GridEXRow(item);
-			foreach (DataGridViewColumn column in Columns)
-				row.Cells.Add(column.Name, MemberValue(item, column.Name));
+			foreach (string key in _keys)
+				row.Cells.Add(key, MemberValue(item, key));
 
 			if (LoadingRow != null)
 				LoadingRow(this, new RowLoadEventArgs(row));
 
+			// A column set's cell holds its values line by line (its tooltip); it is painted below.
 			object[] values = new object[Columns.Count];
 			for (int i = 0; i < values.Length; i++)
-				values[i] = row.Cells[Columns[i].Name].Value;
+			{
+				ColumnSet set = Columns[i].Tag as ColumnSet;
+				values[i] = (set == null) ? row.Cells[Columns[i].Name].Value
+					: string.Join("\n", set.Entries.Select(entry => Convert.ToString(row.Cells[entry[0]].Value)).ToArray());
+			}
 			Rows[Rows.Add(values)].Tag = row;
+		}
+
+		/// <summary>
+		/// Paints a column set's cell, or its header, with each of its columns' values (captions)
+		/// in the place the layout gives it.
+		/// </summary>
+		protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
+		{
+			base.OnCellPainting(e);
+			ColumnSet set = (e.ColumnIndex < 0) ? null : Columns[e.ColumnIndex].Tag as ColumnSet;
+			if (set == null || e.Handled)
+				return;
+
+			e.Paint(e.ClipBounds, DataGridViewPaintParts.All & ~DataGridViewPaintParts.ContentForeground);
+			GridEXRow row = (e.RowIndex < 0) ? null : Rows[e.RowIndex].Tag as GridEXRow;
+			bool selected = (e.State & DataGridViewElementStates.Selected) != 0;
+			Color color = selected ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor;
+			Rectangle bounds = e.CellBounds;
+			int total = Math.Max(1, set.Widths.Sum());
+			int lineHeight = bounds.Height / set.Lines;
+			for (int i = 0; i < set.Entries.Count; i++)
+			{
+				int[] place = set.Places[i];
+				int left = bounds.Left + bounds.Width * set.Widths.Take(place[1]).Sum() / total;
+				int right = bounds.Left + bounds.Width * set.Widths.Take(place[1] + place[2]).Sum() / total;
+				object text = (row == null) ? set.Entries[i][1] : row.Cells[set.Entries[i][0]].Value;
+				TextRenderer.DrawText(e.Graphics, Convert.ToString(text), e.CellStyle.Font,
+					new Rectangle(left + 2, bounds.Top + place[0] * lineHeight, right - left - 4, lineHeight), color,
+					TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+			}
+			e.Handled = true;
 		}
 
 		private static object MemberValue(object item, string name)

@@ -107,5 +107,14 @@ namespace RatchetSoft.Extension
 		protected virtual void OnRegWinFound(string key)
 		{
 		}
+
+		/// <summary>
+		/// The host enables and disables a plug-in through its own Enabled. The window its panel
+		/// sits in being disabled (Mono does that to the owner of a modal dialog) is not that, so
+		/// it raises no EnabledChanged here.
+		/// </summary>
+		protected override void OnParentEnabledChanged(EventArgs e)
+		{
+		}
 	}
 }
