@@ -30,6 +30,8 @@ namespace ExampleHost
 				new EVVOVIK.ContactXtend.RPL.RPLPlugInControl(),
 				new EVVOVIK.ContactXtend.EMV.EMVPlugInControl(),
 				new EVVOVIK.ContactXtend.DNC.DNCPlugInControl(),
+				new EVVOVIK.ContactXtend.BGL.BGLPlugInControl(),
+				new EVVOVIK.ContactXtend.RSL.RSLPlugInControl(),
 				new EVVOVIK.ContactXtend.ADD.ADDPlugInControl() };
 
 			foreach (PlugInControl plugIn in _plugIns)
