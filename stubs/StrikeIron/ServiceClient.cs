@@ -164,7 +164,8 @@ namespace StrikeIron.StandIn
 		/// </summary>
 		public static bool IsPhoneText(string phone)
 		{
-			return phone != null && phone.All(c => char.IsDigit(c) || " ()-.+".IndexOf(c) >= 0);
+			// A stamp in brackets after the number, such as " [DNC]", is not part of it.
+			return phone != null && Regex.Replace(phone, @"\[[^\]]*\]", "").All(c => char.IsDigit(c) || " ()-.+".IndexOf(c) >= 0);
 		}
 
 		/// <summary>
