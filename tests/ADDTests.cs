@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using EVVOVIK.ContactXtend.ADD;
 using RatchetSoft.Extension;
 using Xunit;
@@ -20,8 +21,15 @@ namespace Tests
 			plugIn.RegWinFound(rwd.Key);
 			ADDAlertControl alert = (ADDAlertControl)plugIn.AlertControls[0];
 			Assert.Equal("Address Verification - Ship", alert.Caption);
+			// As in the host, the panel and the alert have their windows, made on this thread.
+			plugIn.CreateControl();
+			alert.CreateControl();
+			bool offUIThread = false;
+			alert.CursorChanged += delegate { offUIThread |= alert.InvokeRequired; };
 			alert.ShowAlert();
 			Helpers.WaitFor(() => alert.ADDResult != null && !alert.IsInvokeInProgress);
+			Assert.False(offUIThread);
+			Assert.Equal(Cursors.Default, alert.Cursor);
 			return alert;
 		}
 

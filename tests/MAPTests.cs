@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using EVVOVIK.ContactXtend;
 using EVVOVIK.ContactXtend.MAP;
 using Janus.Windows.EditControls;
@@ -74,6 +75,20 @@ namespace Tests
 			File.Delete(file);
 
 			Assert.Equal(ResourceManager.GetImage("mapLaunch.gif").Size, NewPlugIn("file:///nonexistent.gif").MapImage.Size);
+
+			// A source typed into the shown panel is downloaded again, and only this (the UI) thread
+			// touches the picture.
+			MAPPlugInControl plugIn = NewPlugIn("file:///nonexistent.gif");
+			plugIn.CreateControl();
+			PictureBox picture = Helpers.Find<PictureBox>(plugIn, "pictureBoxLink");
+			bool offUIThread = false;
+			picture.Invalidated += delegate { offUIThread |= picture.InvokeRequired; };
+			new Bitmap(20, 30).Save(file, System.Drawing.Imaging.ImageFormat.Png);
+			Helpers.Find<Control>(plugIn, "editBoxMapImageSource").Text = new Uri(file).AbsoluteUri;
+			Helpers.Raise(Helpers.Find<Control>(plugIn, "editBoxMapImageSource"), "OnLeave");
+			File.Delete(file);
+			Assert.Equal(new Size(20, 30), plugIn.MapImage.Size);
+			Assert.False(offUIThread);
 		}
 
 		[Fact]

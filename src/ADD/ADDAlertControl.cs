@@ -96,10 +96,12 @@ namespace EVVOVIK.ContactXtend.ADD
 			// Cleared only at the end of InvocationCallback, after the output parameters are
 			// filled.
 			IsInvokeInProgress = true;
+			// Set here on the UI thread; InvocationCallback resets it there.
+			this.Cursor = Cursors.WaitCursor;
 			LookupDelegate lookup = new LookupDelegate(Lookup);
 			// Lookup runs on a thread-pool thread through the delegate's BeginInvoke, so the UI
 			// stays responsive while the web service call is pending.
-			lookup.BeginInvoke(new AsyncCallback(InvocationCallback), null);
+			lookup.BeginInvoke(new AsyncCallback(InvocationCallback), lookup);
 		}
 
 		public void InvocationCallback(IAsyncResult ar)
@@ -112,8 +114,18 @@ namespace EVVOVIK.ContactXtend.ADD
 				return;
 			}
 
-			// Lookup always stores a result before this runs; a null Address means the call failed
-			// and Message holds the error text.
+			// EndInvoke turns an exception that Lookup did not catch into a result, so a result
+			// always exists here; a null Address means the call failed and Message holds the error
+			// text.
+			try
+			{
+				((LookupDelegate)ar.AsyncState).EndInvoke(ar);
+			}
+			catch (Exception ex)
+			{
+				this.ADDResult = new ADDResult(null, ex.Message);
+			}
+			this.Cursor = Cursors.Default;
 			if (this.ADDResult.Address == null)
 			{
 				FillOutputParameters(this.ADDResult.Message);
@@ -127,7 +139,6 @@ namespace EVVOVIK.ContactXtend.ADD
 
 		public void Lookup()
 		{
-			this.Cursor = Cursors.WaitCursor;
 			// Timeout, URL and credentials are re-read from the plug-in on every lookup, so
 			// settings changes apply to the next call.
 			_proxy.Timeout = ParentADDPlugIn.TimeoutInMilliseconds;
@@ -151,10 +162,6 @@ namespace EVVOVIK.ContactXtend.ADD
 			{
 				requestorControl1.HideWorkingMessage();
 				this.ADDResult = new ADDResult(null, ex.Message);
-			}
-			finally
-			{
-				this.Cursor = Cursors.Default;
 			}
 		}
 

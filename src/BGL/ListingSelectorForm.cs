@@ -292,9 +292,11 @@ namespace EVVOVIK.ContactXtend.BGL
 			// _hitsLeft stays 0 unless a fetch succeeded.
 			resultMessage = string.Format("{0} hits left", listingSelectorForm._hitsLeft);
 
+			Listing listing = null;
 			if (dialogResult == DialogResult.OK)
-				return (Listing)listingSelectorForm.gridEX1.GetRow().DataRow;
-			return null;
+				listing = (Listing)listingSelectorForm.gridEX1.GetRow().DataRow;
+			listingSelectorForm.Dispose();
+			return listing;
 		}
 		
 		#endregion
@@ -344,7 +346,7 @@ namespace EVVOVIK.ContactXtend.BGL
 			}
 			catch(Exception e)
 			{
-				if (e.Message.IndexOf("timed-out")>0)
+				if (e.Message.IndexOf("timed-out")>=0)
 					this.uiStatusBar1.Panels["Message"].Text = "Service Timed-Out";
 				else
 					this.uiStatusBar1.Panels["Message"].Text = e.Message;
@@ -392,9 +394,9 @@ namespace EVVOVIK.ContactXtend.BGL
 			// display page comobobox
 			this.uiComboBoxPage.Items.Clear();
 			// One item per 30-record page, valued with that page's starting record. With 45
-			// matches, i = 0 and 1 give pages "1" (start 1) and "2" (start 31). With zero matches
-			// there is still one page, "1".
-			for (int i = 0; i * 30 <= result.CountOfMatchFound; i++)
+			// matches, i = 0 and 1 give pages "1" (start 1) and "2" (start 31); 30 matches give
+			// page "1" alone. With zero matches there is still one page, "1".
+			for (int i = 0; i == 0 || i * 30 < result.CountOfMatchFound; i++)
 			{
 				Janus.Windows.EditControls.UIComboBoxItem item = new Janus.Windows.EditControls.UIComboBoxItem();
 				item.Text = (i+1).ToString();

@@ -349,7 +349,7 @@ namespace EVVOVIK.ContactXtend.DNC
 		{
 			IsInvokeInProgress = true;
 			LookupDelegate x = new LookupDelegate(this.Lookup);
-			x.BeginInvoke(useCache, new AsyncCallback(InvocationCallback), null);
+			x.BeginInvoke(useCache, new AsyncCallback(InvocationCallback), x);
 		}
 
 		
@@ -366,6 +366,15 @@ namespace EVVOVIK.ContactXtend.DNC
 			}
 			else
 			{
+				// EndInvoke turns an exception that Lookup did not catch into the shown result.
+				try
+				{
+					((LookupDelegate)ar.AsyncState).EndInvoke(ar);
+				}
+				catch (Exception e)
+				{
+					DNCResult = new DNCResult(null, e.Message, null);
+				}
 				FillOutputParameters(); // just as the correct thread 
 				IsInvokeInProgress = false;
 			}
@@ -429,7 +438,8 @@ namespace EVVOVIK.ContactXtend.DNC
 					}
 					else
 					{
-						ParentDNCPlugIn.Cache.Remove(phoneNo); // remove it and get a new one 
+						lock (ParentDNCPlugIn.Cache.SyncRoot)
+							ParentDNCPlugIn.Cache.Remove(phoneNo); // remove it and get a new one 
 					}
 				}
 
@@ -458,7 +468,7 @@ namespace EVVOVIK.ContactXtend.DNC
 			{
 				string result;
 				// Time-outs get a short fixed text; any other failure shows its own message.
-				if (x.Message.IndexOf("timed-out") > 0)
+				if (x.Message.IndexOf("timed-out") >= 0)
 				{
 					result = "Service Timed-Out";
 				}
@@ -473,15 +483,18 @@ namespace EVVOVIK.ContactXtend.DNC
 				return;
 			}
 
-			// Overwrite when the key is already present, so a second concurrent lookup cannot fail
-			// on a duplicate Add.
-			if (ParentDNCPlugIn.Cache.ContainsKey(phoneNo))
+			// Overwrite when the key is already present, and under the cache's lock, so a second
+			// concurrent lookup cannot fail on a duplicate Add.
+			lock (ParentDNCPlugIn.Cache.SyncRoot)
 			{
-				ParentDNCPlugIn.Cache[phoneNo] = DNCResult;
-			}
-			else
-			{
-				ParentDNCPlugIn.Cache.Add(phoneNo,DNCResult);
+				if (ParentDNCPlugIn.Cache.ContainsKey(phoneNo))
+				{
+					ParentDNCPlugIn.Cache[phoneNo] = DNCResult;
+				}
+				else
+				{
+					ParentDNCPlugIn.Cache.Add(phoneNo,DNCResult);
+				}
 			}
 		}
 
@@ -534,7 +547,7 @@ namespace EVVOVIK.ContactXtend.DNC
 				outputParameters.Add(new RatchetSoft.Extension.RequestorParameterString("ResultKey", null, "Result", false, DNCResult.Result));
 
 				// The reason row is added only when the service gave a non-empty reason.
-				if (DNCResult.NumberData != null && DNCResult.NumberData.Reason != string.Empty)
+				if (DNCResult.NumberData != null && !string.IsNullOrEmpty(DNCResult.NumberData.Reason))
 				{
 					outputParameters.Add(new RatchetSoft.Extension.RequestorParameterString("ReasonKey", null, "Reason", false, DNCResult.NumberData.Reason));
 				}

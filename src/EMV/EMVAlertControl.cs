@@ -197,17 +197,17 @@ namespace EVVOVIK.ContactXtend.EMV
 
 		#region Public Methods
 
-		public delegate void LookupDelegate(bool useCache);
+		public delegate void LookupDelegate(bool useCache, bool showError);
 		public void BeginLookup(bool useCache, bool showError)
 		{
             // Set before the asynchronous call starts. It is cleared only in InvocationCallback,
             // after the outputs have been filled on the UI thread.
             IsInvokeInProgress = true;
             LookupDelegate del = new LookupDelegate(Lookup);
-            del.BeginInvoke(useCache, new AsyncCallback(InvocationCallback), null);
+            del.BeginInvoke(useCache, showError, new AsyncCallback(InvocationCallback), del);
 		}
 
-		public void Lookup(bool useCache)
+		public void Lookup(bool useCache, bool showError)
 		{
 
 			string email = (string)requestorControl1.InputParameters[0].Value;
@@ -222,7 +222,8 @@ namespace EVVOVIK.ContactXtend.EMV
                     EMVResult.OutputMessage = "*Cached";
                     return;
                 }
-                ParentEMVPlugIn.Cache.Remove(email);
+                lock (ParentEMVPlugIn.Cache.SyncRoot)
+                    ParentEMVPlugIn.Cache.Remove(email);
             }
 
             requestorControl1.ShowWorkingMessage();
@@ -248,10 +249,11 @@ namespace EVVOVIK.ContactXtend.EMV
 			}
 			catch (Exception ex)
 			{
-				// A failure becomes the displayed result, and the early return keeps it out of the
-				// cache, so the next lookup retries.
+				// A failure becomes the displayed result, unless the lookup is the quiet automatic
+				// one (showError false), which leaves no result. The early return keeps it out of
+				// the cache, so the next lookup retries.
 				string msg;
-				if (ex.Message.IndexOf("timed-out") > 0)
+				if (ex.Message.IndexOf("timed-out") >= 0)
 				{
 					msg = "Service Timed-Out";
 				}
@@ -259,19 +261,25 @@ namespace EVVOVIK.ContactXtend.EMV
 				{
 					msg = ex.Message;
 				}
-				EMVResult = new EMVResult(msg, null, null);
+				if (showError)
+					EMVResult = new EMVResult(msg, null, null);
+				else
+					requestorControl1.HideWorkingMessage();
 				return;
 			}
 
-            // Checked again because another lookup may have stored this address since the entry
-            // was removed above.
-            if (ParentEMVPlugIn.Cache.ContainsKey(email))
+            // Checked again, under the cache's lock, because another lookup may have stored this
+            // address since the entry was removed above.
+            lock (ParentEMVPlugIn.Cache.SyncRoot)
             {
-                ParentEMVPlugIn.Cache[email] = EMVResult;
-            }
-            else
-            {
-                ParentEMVPlugIn.Cache.Add(email, EMVResult);
+                if (ParentEMVPlugIn.Cache.ContainsKey(email))
+                {
+                    ParentEMVPlugIn.Cache[email] = EMVResult;
+                }
+                else
+                {
+                    ParentEMVPlugIn.Cache.Add(email, EMVResult);
+                }
             }
 		}
 
@@ -321,7 +329,18 @@ namespace EVVOVIK.ContactXtend.EMV
                 return;
             }
 
-            FillOutputParameters();
+            // EndInvoke turns an exception that Lookup did not catch into the shown result. A quiet
+            // automatic lookup that failed leaves no result and nothing to fill.
+            try
+            {
+                ((LookupDelegate)ar.AsyncState).EndInvoke(ar);
+            }
+            catch (Exception ex)
+            {
+                EMVResult = new EMVResult(ex.Message, null, null);
+            }
+            if (EMVResult != null)
+                FillOutputParameters();
             IsInvokeInProgress = false;
         }
 		

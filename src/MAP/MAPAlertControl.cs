@@ -321,8 +321,10 @@ namespace EVVOVIK.ContactXtend.MAP
 				this.requestorControl1.HideWorkingMessage();
 
 			}
-			catch
+			catch (Exception ex)
 			{
+				this.requestorControl1.HideWorkingMessage();
+				MessageBox.Show(ex.Message, this.Caption);
 			}
 		}
 

@@ -40,6 +40,7 @@ namespace EVVOVIK.ContactXtend.MAP
 		private System.ComponentModel.IContainer components = null;
 		private bool _userEntryInProgress = false;
 		private Hashtable _cache = new Hashtable();
+		private Image _downloadedImage;
 
 		public MAPPlugInControl()
 		{
@@ -389,39 +390,46 @@ namespace EVVOVIK.ContactXtend.MAP
 		{
 			MapImage = null;
 
-			// Async
-			System.Threading.Thread thread = new System.Threading.Thread(new System.Threading.ThreadStart(_downloadNow));
-			thread.Start();
+			// Async: the worker touches no control; it is handed the address and leaves the image in
+			// _downloadedImage for this thread to show.
+			_downloadedImage = null;
+			System.Threading.Thread thread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(_downloadNow));
+			thread.Start(editBoxMapImageSource.Text);
 			int x;
 			// Blocks the calling thread for up to 3000 ms, checking every 500 ms, so at most six
 			// sleeps.
 			for (x = 0; thread.IsAlive && x < 3000; x += 500)
 				System.Threading.Thread.Sleep(500);
 
-			// A download still running after the wait gets the bundled image now, but it may
-			// replace it when it finishes.
+			// A download still running after the wait is not shown; the bundled image is.
+			if (!thread.IsAlive)
+				MapImage = _downloadedImage;
 			if (MapImage == null)
 				MapImage = ResourceManager.GetImage("mapLaunch.gif");
 
 		}
 
-		private void _downloadNow()
+		private void _downloadNow(object imageSource)
 		{
 			System.Net.WebClient webClient = new System.Net.WebClient();
 
 			try
 			{
-				byte[] imageBytes = webClient.DownloadData(editBoxMapImageSource.Text);
+				byte[] imageBytes = webClient.DownloadData((string)imageSource);
 				System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(imageBytes);
 
-				MapImage = Image.FromStream(memoryStream);
+				_downloadedImage = Image.FromStream(memoryStream);
 			}
 			catch (Exception ex)
 			{
 				ex.ToString();
 				// Any failure, such as a bad URL, a network error or bytes that aren't an image,
 				// falls back to the bundled image.
-				MapImage = ResourceManager.GetImage("mapLaunch.gif");
+				_downloadedImage = ResourceManager.GetImage("mapLaunch.gif");
+			}
+			finally
+			{
+				webClient.Dispose();
 			}
 
 		}

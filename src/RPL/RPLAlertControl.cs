@@ -223,7 +223,7 @@ namespace EVVOVIK.ContactXtend.RPL
 			IsInvokeInProgress = true;
 
 			LookupDelegate lookupDelegate = new LookupDelegate(Lookup);
-			lookupDelegate.BeginInvoke(useCache, showError, new AsyncCallback(InvocationCallback), null);
+			lookupDelegate.BeginInvoke(useCache, showError, new AsyncCallback(InvocationCallback), lookupDelegate);
 		}
 		/// <summary>
 		/// Runs on a thread-pool thread through LookupDelegate.BeginInvoke. The cache key is the
@@ -247,7 +247,8 @@ namespace EVVOVIK.ContactXtend.RPL
 
 				// Drop the old entry first, so a failed call below leaves nothing stale for this
 				// phone.
-				ParentRPLPlugIn.Cache.Remove(phone);
+				lock (ParentRPLPlugIn.Cache.SyncRoot)
+					ParentRPLPlugIn.Cache.Remove(phone);
 			}
 		
 			requestorControl1.ShowWorkingMessage();
@@ -270,9 +271,9 @@ namespace EVVOVIK.ContactXtend.RPL
 			catch(Exception e)
 			{
 				string errorMessage;
-				// An error whose message has "timed-out" past its first character is shown as
-				// "Service Timed-Out". Any other message is shown as is.
-				if(e.Message.IndexOf("timed-out") > 0)
+				// An error whose message has "timed-out" anywhere is shown as "Service Timed-Out".
+				// Any other message is shown as is.
+				if(e.Message.IndexOf("timed-out") >= 0)
 				{
 					errorMessage = "Service Timed-Out";
 				}
@@ -280,20 +281,27 @@ namespace EVVOVIK.ContactXtend.RPL
 				{
 					errorMessage = e.Message;
 				}
-				// A null listing makes FillOutputParameters show the error. The failure is not
-				// cached, so the next lookup calls the service again.
-				this.RPLResult = new RPLResult(null, errorMessage, null); 
+				// A null listing makes FillOutputParameters show the error; the quiet automatic lookup
+				// (showError false) leaves no result instead. The failure is not cached, so the next
+				// lookup calls the service again.
+				if(showError)
+					this.RPLResult = new RPLResult(null, errorMessage, null); 
+				else
+					requestorControl1.HideWorkingMessage();
 				return;
 			}
 			// Another alert may have stored this phone in the meantime, so the entry is replaced
-			// instead of added twice.
-			if(ParentRPLPlugIn.Cache.ContainsKey(phone))
+			// instead of added twice, under the cache's lock.
+			lock(ParentRPLPlugIn.Cache.SyncRoot)
 			{
-				ParentRPLPlugIn.Cache[phone] = this.RPLResult;
-			}
-			else
-			{
-				ParentRPLPlugIn.Cache.Add(phone, this.RPLResult);
+				if(ParentRPLPlugIn.Cache.ContainsKey(phone))
+				{
+					ParentRPLPlugIn.Cache[phone] = this.RPLResult;
+				}
+				else
+				{
+					ParentRPLPlugIn.Cache.Add(phone, this.RPLResult);
+				}
 			}
 		}
 
@@ -380,7 +388,18 @@ namespace EVVOVIK.ContactXtend.RPL
 				this.Invoke(callBack, new object[]{ar});
 				return;
 			}
-			FillOutputParameters();
+			// EndInvoke turns an exception that Lookup did not catch into the shown error. A quiet
+			// automatic lookup that failed leaves no result and nothing to fill.
+			try
+			{
+				((LookupDelegate)ar.AsyncState).EndInvoke(ar);
+			}
+			catch(Exception e)
+			{
+				this.RPLResult = new RPLResult(null, e.Message, null);
+			}
+			if(this.RPLResult != null)
+				FillOutputParameters();
 			IsInvokeInProgress = false;
 		}
 

@@ -255,10 +255,11 @@ namespace EVVOVIK.ContactXtend.RSL
 			DialogResult dialogResult = Animate.DialogUpRight(listingSelectorForm, 20, listingSelectorForm.AnimationFinished);
 			resultMessage = String.Format("{0} hits left", listingSelectorForm._hitsLeft);
 			
+			Listing listing = null;
 			if(dialogResult == DialogResult.OK)
-				return (Listing)listingSelectorForm.gridEX1.GetRow().DataRow;
-			else
-				return null;
+				listing = (Listing)listingSelectorForm.gridEX1.GetRow().DataRow;
+			listingSelectorForm.Dispose();
+			return listing;
 				
 		}
 		
@@ -286,7 +287,7 @@ namespace EVVOVIK.ContactXtend.RSL
 			}
 			catch(Exception e)
 			{
-				if(e.Message.IndexOf("timed-out") > 0)
+				if(e.Message.IndexOf("timed-out") >= 0)
 					uiStatusBar1.Panels["Message"].Text = "Service Timed-Out";
 				else	
 					uiStatusBar1.Panels["Message"].Text = e.Message;
