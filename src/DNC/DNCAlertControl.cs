@@ -32,9 +32,7 @@ namespace EVVOVIK.ContactXtend.DNC
 
             DynamicCaptionInit("http://ratchetsoft.com/claims/DoNotCall/DNCDynamicCaption.xml", ParentPlugIn.Caption, rwd, "Group", group);
             pictureBoxPoweredBy.Image = ResourceManager.GetImage("PoweredByStrikeIron.bmp");
-            // The object cast forces a plain reference test, bypassing any == overload on
-            // SnippetDescriptor.
-            if ((object)phoneSnippet != null && ParentDNCPlugIn.NotificationControl == "Alert Created")
+            if (phoneSnippet != null && ParentDNCPlugIn.NotificationControl == "Alert Created")
             {
                 Notification = "DNC:";
             }
@@ -348,8 +346,8 @@ namespace EVVOVIK.ContactXtend.DNC
 		public void BeginLookup(bool useCache)
 		{
 			IsInvokeInProgress = true;
-			LookupDelegate x = new LookupDelegate(this.Lookup);
-			x.BeginInvoke(useCache, new AsyncCallback(InvocationCallback), x);
+			LookupDelegate lookup = new LookupDelegate(this.Lookup);
+			lookup.BeginInvoke(useCache, new AsyncCallback(InvocationCallback), lookup);
 		}
 
 		
@@ -361,8 +359,7 @@ namespace EVVOVIK.ContactXtend.DNC
 		{
 			if (ParentPlugIn.InvokeRequired == true)
 			{
-				AsyncCallback c1 = new AsyncCallback(InvocationCallback);  
-				this.Invoke(c1,new object[] {ar});
+				this.Invoke(new AsyncCallback(InvocationCallback), new object[] {ar});
 			}
 			else
 			{

@@ -58,8 +58,7 @@ namespace EVVOVIK.ContactXtend.EMV
 			AlertAuthorization auth = AlertAuthorization.Authorize(LOOKUPCONTROLCHOICEMANUAL, typeof(EMVAlertControl));
 			if (auth == null)
 				return null;
-			EMVAlertControl ep = new EMVAlertControl(null, null, this, "Email Verification - Manual", "", auth);
-			return ep;
+			return new EMVAlertControl(null, null, this, "Email Verification - Manual", "", auth);
 		}
         /// <summary>
         /// Synchronous: this blocks the caller for up to the timeout, and service errors propagate
@@ -97,10 +96,10 @@ namespace EVVOVIK.ContactXtend.EMV
 					// snippet ID. With group "Sales" the caption reads "Email Verification -
 					// Sales".
 					string grouping = cd.GetValue("Group", "");
-					EMVAlertControl ep = new EMVAlertControl(sn, rwd, this, string.Format("Email Verification - {0}", 
+					EMVAlertControl ac = new EMVAlertControl(sn, rwd, this, string.Format("Email Verification - {0}", 
 						((grouping == "") || (grouping == "0")) ? sn.ID: grouping), grouping, auth);
-					if (ep != null)
-						AlertControls.Add(ep);
+					if (ac != null)
+						AlertControls.Add(ac);
 				}
 
 			}

@@ -142,7 +142,7 @@ namespace EVVOVIK.ContactXtend.MAP
 			this.editBoxMapLinkTemplate.TabIndex = 33;
 			this.editBoxMapLinkTemplate.TextAlignment = Janus.Windows.GridEX.TextAlignment.Near;
 			this.editBoxMapLinkTemplate.VisualStyle = Janus.Windows.GridEX.VisualStyle.Office2003;
-			this.editBoxMapLinkTemplate.Leave += new System.EventHandler(this.rsMapLinkTemplate_Leave);
+			this.editBoxMapLinkTemplate.Leave += new System.EventHandler(this.editBoxMapLinkTemplate_Leave);
 			// 
 			// label5
 			// 
@@ -248,7 +248,7 @@ namespace EVVOVIK.ContactXtend.MAP
 
 			uiComboBoxNotificationControl.Items.Clear();
 
-			// always array the base 2
+			// always add the two base choices
 			uiComboBoxNotificationControl.Items.Add(NOTIFICATIONCONTROLCHOICENONE);
 			uiComboBoxNotificationControl.Items.Add(NOTIFICATIONCONTROLCHOICECANDIDATE);
 
@@ -301,11 +301,11 @@ namespace EVVOVIK.ContactXtend.MAP
 
 					ClaimDescriptor claimDescriptor = snippetDescriptor.Claims.GetByKey(mapLauncherClaimKey);
 
-					String Gposte = claimDescriptor.GetValue("Group", "");					
+					string group = claimDescriptor.GetValue("Group", "");					
 					// Group "0" uses the snippet ID in the caption, and any other group uses the
 					// group value.
-					string caption = string.Format("Map Launcher - {0}", (Gposte == "0" ? snippetDescriptor.ID : Gposte));
-					MAPAlertControl alertControl = new MAPAlertControl(Gposte, regWinDescriptor, this, caption, authorization);
+					string caption = string.Format("Map Launcher - {0}", (group == "0" ? snippetDescriptor.ID : group));
+					MAPAlertControl alertControl = new MAPAlertControl(group, regWinDescriptor, this, caption, authorization);
 
 					if (alertControl != null)
 						AlertControls.Add(alertControl);
@@ -368,7 +368,7 @@ namespace EVVOVIK.ContactXtend.MAP
 		
 		}
 
-		private void rsMapLinkTemplate_Leave(object sender, System.EventArgs e)
+		private void editBoxMapLinkTemplate_Leave(object sender, System.EventArgs e)
 		{
 			if (_userEntryInProgress)
 				AppspaceService.ConfigSetValue(Key, MAPLINKTEMPLATEKEY, editBoxMapLinkTemplate.Text);			
@@ -393,12 +393,11 @@ namespace EVVOVIK.ContactXtend.MAP
 			// Async: the worker touches no control; it is handed the address and leaves the image in
 			// _downloadedImage for this thread to show.
 			_downloadedImage = null;
-			System.Threading.Thread thread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(_downloadNow));
+			System.Threading.Thread thread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(DownloadNow));
 			thread.Start(editBoxMapImageSource.Text);
-			int x;
 			// Blocks the calling thread for up to 3000 ms, checking every 500 ms, so at most six
 			// sleeps.
-			for (x = 0; thread.IsAlive && x < 3000; x += 500)
+			for (int waited = 0; thread.IsAlive && waited < 3000; waited += 500)
 				System.Threading.Thread.Sleep(500);
 
 			// A download still running after the wait is not shown; the bundled image is.
@@ -409,7 +408,7 @@ namespace EVVOVIK.ContactXtend.MAP
 
 		}
 
-		private void _downloadNow(object imageSource)
+		private void DownloadNow(object imageSource)
 		{
 			System.Net.WebClient webClient = new System.Net.WebClient();
 
@@ -420,9 +419,8 @@ namespace EVVOVIK.ContactXtend.MAP
 
 				_downloadedImage = Image.FromStream(memoryStream);
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				ex.ToString();
 				// Any failure, such as a bad URL, a network error or bytes that aren't an image,
 				// falls back to the bundled image.
 				_downloadedImage = ResourceManager.GetImage("mapLaunch.gif");

@@ -154,25 +154,25 @@ namespace EVVOVIK.ContactXtend.RSL
 			RegWinDescriptor regWinDescriptor = PlugInControl.AppspaceDescriptors.GetRegWinByKey(key);
 			if (regWinDescriptor == null) return;
 
-			string firstNameClaimsKey = @"http://ratchetsoft.com/claims/ResidentialLookup/RSLLastName.xml";
+			string lastNameClaimsKey = @"http://ratchetsoft.com/claims/ResidentialLookup/RSLLastName.xml";
 			// Snippets the alert is not authorized for are skipped, so a window may yield no alert
 			// at all.
-			foreach (SnippetDescriptor snippet in regWinDescriptor.GetSnippetsByClaimKey(firstNameClaimsKey))
+			foreach (SnippetDescriptor snippet in regWinDescriptor.GetSnippetsByClaimKey(lastNameClaimsKey))
 			{
-				AlertAuthorization rslControlAllow = AlertAuthorization.Authorize(snippet.Key, typeof(RSLAlertControl));
-				if ((rslControlAllow == null)) continue;
+				AlertAuthorization auth = AlertAuthorization.Authorize(snippet.Key, typeof(RSLAlertControl));
+				if (auth == null) continue;
 
-				ClaimDescriptor claim = snippet.Claims.GetByKey(firstNameClaimsKey);
+				ClaimDescriptor claim = snippet.Claims.GetByKey(lastNameClaimsKey);
 
                 // A Group of "0" means the caption uses the snippet ID instead. For example,
-                // "Smith" gives "Residential Lookup - Smith". A missing Group gives an empty name.
-                string name = claim.GetValue("Group", "");
+                // "Smith" gives "Residential Lookup - Smith". A missing Group gives "".
+                string group = claim.GetValue("Group", "");
                 string caption = string.Format("Residential Lookup - {0}",
-                                               name == "0" ? snippet.ID : name);
+                                               group == "0" ? snippet.ID : group);
 
-				RSLAlertControl rslAlertControl = new RSLAlertControl(name, regWinDescriptor, this,
+				RSLAlertControl rslAlertControl = new RSLAlertControl(group, regWinDescriptor, this,
                                                                   caption,
-                                                                  rslControlAllow);
+                                                                  auth);
 				if (rslAlertControl != null)
 					AlertControls.Add(rslAlertControl);
 			}
@@ -180,12 +180,12 @@ namespace EVVOVIK.ContactXtend.RSL
 
 		public override AlertControl GetManualAlert()
 		{
-			AlertAuthorization mrlControlAllow = AlertAuthorization.Authorize(LOOKUPCONTROLCHOICEMANUAL, typeof(RSLAlertControl));
-			if ((mrlControlAllow == null)) return null;
+			AlertAuthorization auth = AlertAuthorization.Authorize(LOOKUPCONTROLCHOICEMANUAL, typeof(RSLAlertControl));
+			if (auth == null) return null;
 
-			// There is no recognised window here, so the name and window descriptor are null.
+			// There is no recognised window here, so the group and window descriptor are null.
 			// Returns null when the manual lookup is not authorized.
-			return new RSLAlertControl(null, null, this, @"Residential Lookup - Manual", mrlControlAllow);
+			return new RSLAlertControl(null, null, this, @"Residential Lookup - Manual", auth);
 		}
 
 		public override int GetRemainingHits()
