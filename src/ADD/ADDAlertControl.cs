@@ -57,7 +57,7 @@ namespace EVVOVIK.ContactXtend.ADD
 			{
 				if (_parentADDPlugIn == null)
 				{
-					_parentADDPlugIn = (ADDPlugInControl)(object)ParentPlugIn;
+					_parentADDPlugIn = (ADDPlugInControl)ParentPlugIn;
 				}
 				return _parentADDPlugIn;
 			}

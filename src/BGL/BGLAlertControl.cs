@@ -223,8 +223,7 @@ namespace EVVOVIK.ContactXtend.BGL
 		{
 			if (ParentPlugIn.InvokeRequired)
 			{
-				AsyncCallback d = new AsyncCallback(InvocationCallback);
-				Invoke(d, new object[]{ar});
+				Invoke(new AsyncCallback(InvocationCallback), new object[]{ar});
 				return;
 			}
 

@@ -400,7 +400,7 @@ namespace EVVOVIK.ContactXtend.BGL
 			{
 				Janus.Windows.EditControls.UIComboBoxItem item = new Janus.Windows.EditControls.UIComboBoxItem();
 				item.Text = (i+1).ToString();
-				item.Value = (object)(i*30 + 1);
+				item.Value = i*30 + 1;
 				this.uiComboBoxPage.Items.Add(item);
 				
 				// _nextPage and _prevPage are set only when the current start equals a page start.

@@ -245,7 +245,6 @@ namespace EVVOVIK.ContactXtend.EMV
                 EMVResult = new EMVResult(
                     res.IsValid, res.SmtpResponse,
 					string.Format("{0} hits left", _emvProxy.SubscriptionInfoValue.RemainingHits));
-                res.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -324,8 +323,7 @@ namespace EVVOVIK.ContactXtend.EMV
             // the flag are set on the UI thread.
             if (ParentPlugIn.InvokeRequired)
             {
-                AsyncCallback cb = new AsyncCallback(InvocationCallback);
-                Invoke(cb, new object[] { ar });
+                Invoke(new AsyncCallback(InvocationCallback), new object[] { ar });
                 return;
             }
 

@@ -149,7 +149,7 @@ namespace EVVOVIK.ContactXtend.RPL
 			// key.
 			if(rwd != null)
 			{
-				DynamicCaptionInit("http://ratchetsoft.com/claims/ReversePhoneLookup/RPLDynamicCaption.xml", ((RPLPlugInControl)ParentPlugIn).Caption , rwd, "Group", group);
+				DynamicCaptionInit("http://ratchetsoft.com/claims/ReversePhoneLookup/RPLDynamicCaption.xml", ParentPlugIn.Caption, rwd, "Group", group);
 			}
 			
 			pictureBoxPoweredBy.Image = ResourceManager.GetImage("PoweredByStrikeIron.bmp");
@@ -165,7 +165,7 @@ namespace EVVOVIK.ContactXtend.RPL
 			this.PhoneSnippet = phoneSnippet;
 			this._rwd = rwd;
 			this.AutoRemoveRegWinKey = rwd == null ? null : rwd.Key;
-			this.pictureBoxPoweredBy.Image = (System.Drawing.Image)ResourceManager.GetBitmap("PoweredByStrikeIron.bmp");
+			this.pictureBoxPoweredBy.Image = ResourceManager.GetBitmap("PoweredByStrikeIron.bmp");
 
 			this.Group = group;
 
@@ -314,8 +314,7 @@ namespace EVVOVIK.ContactXtend.RPL
 			// controls.
 			if (this.InvokeRequired)
 			{
-				FillOutputParametersDelegate insert = new FillOutputParametersDelegate(FillOutputParameters);
-				this.Invoke(insert, null );
+				this.Invoke(new FillOutputParametersDelegate(FillOutputParameters), null);
 				return;
 			}
 
@@ -384,8 +383,7 @@ namespace EVVOVIK.ContactXtend.RPL
 			// this control.
 			if(this.ParentPlugIn.InvokeRequired)
 			{
-				AsyncCallback callBack = new AsyncCallback(InvocationCallback);
-				this.Invoke(callBack, new object[]{ar});
+				this.Invoke(new AsyncCallback(InvocationCallback), new object[]{ar});
 				return;
 			}
 			// EndInvoke turns an exception that Lookup did not catch into the shown error. A quiet

@@ -246,8 +246,7 @@ namespace EVVOVIK.ContactXtend.RSL {
 			// that IsInvokeInProgress is only cleared on the UI thread.
 			if( ParentPlugIn.InvokeRequired )
 			{
-				AsyncCallback pAsyncCallback = new AsyncCallback( InvocationCallback );
-				Invoke( pAsyncCallback, new object[]{ ar } );
+				Invoke( new AsyncCallback( InvocationCallback ), new object[]{ ar } );
 				return;
 			}
 
@@ -394,23 +393,17 @@ namespace EVVOVIK.ContactXtend.RSL {
 
 		private bool IsMatchFirstInitial()
 		{
-			bool val = (bool)requestorControl1.InputParameters.GetByKey(MATCHFIRSTINITIALKEY).Value;
-
-			return val;
+			return (bool)requestorControl1.InputParameters.GetByKey(MATCHFIRSTINITIALKEY).Value;
 		}
 
 		private bool IsMatchSimilarFirstName()
 		{
-			bool val = (bool)requestorControl1.InputParameters.GetByKey(MATCHSIMILARFIRSTNAMEKEY).Value;
-
-			return val;
+			return (bool)requestorControl1.InputParameters.GetByKey(MATCHSIMILARFIRSTNAMEKEY).Value;
 		}
 
 		private bool IsMatchSimilarLastName()
 		{
-			bool val = (bool)requestorControl1.InputParameters.GetByKey(MATCHSIMILARLASTNAMEKEY).Value;
-
-			return val;
+			return (bool)requestorControl1.InputParameters.GetByKey(MATCHSIMILARLASTNAMEKEY).Value;
 		}
 
 		/// <summary>
